@@ -29,7 +29,10 @@ namespace BradeBex
         }
 
         #region Constructor(s)
-
+        public AnalysisOptionsStrings()
+        {
+            Localizer.SetDefaults(this);
+        }
         #endregion
 
         #region ILocalizable Members
@@ -112,7 +115,7 @@ namespace BradeBex
         /// The Call1 and Call2 labels come in minimum/maximum pairs, and each pair bounds one
         /// opponent calling range.
         /// </summary>
-        [LocalizedString(DefaultValue = "Maximum opponent call one pus range")]
+        [LocalizedString(DefaultValue = "Maximum opponent call one push range")]
         public string MaximumOpponentCall1Range
         {
             get;

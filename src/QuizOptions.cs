@@ -853,7 +853,7 @@ namespace BradeBex
                 if (minLevel.BigBlind > MaximumAllowableBigBlind)
                 {
                     result =
-                        @"The current minimum stack sizes for the hero and opponents will cause the total number of chips in play to be exceeded. Please reduce the hero or opponent's mimimum stack size.";
+                        @"The current minimum stack sizes for the hero and opponents will cause the total number of chips in play to be exceeded. Please reduce the hero or opponent's minimum stack size.";
                 }
             }
             if (this[quizBlindLevelMax].ToString() != ANY)

@@ -35,14 +35,15 @@ namespace BradeBex
 
         /// <summary>
         /// The combo-weighted mean of the hero hand's equity against each class in the range, or
-        /// one half for an empty range.
+        /// one half when the range lies past the last hand.
         /// </summary>
         public double GetEquity(string heroHand)
         {
             double[] equities = HandEquity.GetEquities(heroHand);
             int[] order = HandEquity.ClassOrder;
             double first = ExcludeRange * HandEquity.COMBO_COUNT;
-            double last = IncludeRange * HandEquity.COMBO_COUNT;
+            // A range of less than one combo counts as the one combo at its top.
+            double last = Math.Max(IncludeRange * HandEquity.COMBO_COUNT, first + 1);
             double start = 0;
             double combos = 0;
             double sum = 0;
@@ -70,7 +71,7 @@ namespace BradeBex
     {
         public const int COMBO_COUNT = 1326;
         private const int CLASS_COUNT = 169;
-        private const int ORDER_TRIALS = 2000;
+        private const int ORDER_TRIALS = 5000;
         private const int MATCHUP_TRIALS = 1000;
         private const string RANKS = "23456789TJQKA";
 

@@ -8,12 +8,15 @@ using Xunit;
 
 namespace BradeBex.Tests
 {
-    public class LicenseManagerTests : IDisposable
+    /// <summary>
+    /// Starts the licence server stand-in for a test and points the vendor's URLs at it.
+    /// </summary>
+    public abstract class LicenseServerTest : IDisposable
     {
         private LicenseServerStandIn _server = new LicenseServerStandIn(0, "9.8.7");
         private IWebProxy _proxy = WebRequest.DefaultWebProxy;
 
-        public LicenseManagerTests()
+        protected LicenseServerTest()
         {
             // What http_proxy does for the program: the vendor's URLs reach the stand-in here.
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", _server.Port);
@@ -26,18 +29,30 @@ namespace BradeBex.Tests
             _server.Stop();
         }
 
-        [Fact]
-        public void ANewInstallIsInTrialAndTheRefusingServerNeverRegistersIt()
+        /// <summary>
+        /// Clears the saved licence and what the process counted, then checks the licence again,
+        /// as a new install's first start does.
+        /// </summary>
+        protected static void StartAsNewInstall(AppOptions options)
         {
-            FieldInfo field = typeof(LicenseManager).GetField("s_licenseFiles", BindingFlags.NonPublic | BindingFlags.Static);
-            foreach (LicenseFile file in (LicenseFile[])field.GetValue(null))
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+            foreach (LicenseFile file in (LicenseFile[])typeof(LicenseManager).GetField("s_licenseFiles", flags).GetValue(null))
             {
                 file.Save(string.Empty);
             }
+            typeof(LicenseManager).GetField("s_failedConnectionAttempts", flags).SetValue(null, 0);
             Assert.False(LicenseManager.LicenseFileExists());
-
-            AppOptions options = new AppOptions();
             LicenseManager.Initialize(options);
+            LicenseManager.Reinitialize(null);
+        }
+    }
+
+    public class LicenseManagerTests : LicenseServerTest
+    {
+        [Fact]
+        public void ANewInstallIsInTrialAndTheRefusingServerNeverRegistersIt()
+        {
+            StartAsNewInstall(new AppOptions());
 
             Assert.Equal(LicenseManager.State.Trial, LicenseManager.CurrentState);
             Assert.Equal(30, LicenseManager.ActiveDaysRemaining);

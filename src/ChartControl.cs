@@ -219,7 +219,14 @@ namespace BradeBex
             if (text != _toolTipText)
             {
                 _toolTipText = text;
-                _toolTip.SetToolTip(this, text);
+                if (text.Length > 0)
+                {
+                    _toolTip.Show(text, this, e.X + 12, e.Y + 12);
+                }
+                else
+                {
+                    _toolTip.Hide(this);
+                }
             }
         }
     }

@@ -11,6 +11,7 @@ namespace BradeBex
     {
         private QuizOptions _options;
         private PropertyGrid _grid = new PropertyGrid();
+        private object _selectedValue;
 
         public QuizOptionsForm(QuizOptions options)
         {
@@ -22,10 +23,17 @@ namespace BradeBex
             _grid.Dock = DockStyle.Fill;
             _grid.PropertySort = PropertySort.Categorized;
             _grid.SelectedObject = options;
+            _grid.SelectedGridItemChanged += delegate(object sender, SelectedGridItemChangedEventArgs e)
+            {
+                _selectedValue = (e.NewSelection == null) ? null : e.NewSelection.Value;
+            };
             _grid.PropertyValueChanged += delegate(object sender, PropertyValueChangedEventArgs e)
             {
-                _options.PropertyChanged(e);
+                // Mono's grid hands on the new value as OldValue, so the value that the item had
+                // when it was selected is handed on instead.
+                _options.PropertyChanged(new PropertyValueChangedEventArgs(e.ChangedItem, _selectedValue));
                 _grid.Refresh();
+                _selectedValue = e.ChangedItem.PropertyDescriptor.GetValue(_options);
             };
 
             Button ok = new Button();

@@ -247,7 +247,7 @@ namespace BradeBex
         /// The value of the best five of seven cards (card = 4 * rank + suit): the hand's category
         /// times 2^20, then up to five ranks of 4 bits that break ties.
         /// </summary>
-        public static int Evaluate(int[] cards)
+        private static int Evaluate(int[] cards)
         {
             int[] rankCounts = new int[13];
             int[] suitMasks = new int[4];

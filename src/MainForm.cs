@@ -84,11 +84,6 @@ namespace BradeBex
             get { return _chart; }
         }
 
-        public QuizOptions QuizOptions
-        {
-            get { return _quizOptions; }
-        }
-
         /// <summary>
         /// Reads a game and lists the top level and its action nodes.
         /// </summary>

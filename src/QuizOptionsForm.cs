@@ -60,15 +60,10 @@ namespace BradeBex
             };
         }
 
-        public PropertyGrid Grid
-        {
-            get { return _grid; }
-        }
-
         /// <summary>
         /// Shows Validate's warning, if any, then saves.
         /// </summary>
-        public void Accept()
+        private void Accept()
         {
             string warning = _options.Validate();
             if (warning.Length > 0)

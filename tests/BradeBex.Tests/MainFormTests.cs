@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -15,7 +16,7 @@ namespace BradeBex.Tests
 
             using (MainForm form = new MainForm(options))
             {
-                form.OpenGame(Path.Combine(Directory.GetCurrentDirectory(), "SampleGame.xml"));
+                form.OpenGame(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleGame.xml"));
                 form.ShowChart(0, 2);
 
                 ISeriesDataModel series = form.Chart.Series.Single();

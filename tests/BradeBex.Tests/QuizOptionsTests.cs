@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using BradeBex.Localization;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -131,7 +132,7 @@ namespace BradeBex.Tests
                 properties.Cast<PropertyDescriptor>().Where(p => p.Category == "1. General").Take(4).Select(p => p.Name));
             Assert.Equal("Maximum hero stack", heroStack.DisplayName);
             Assert.Equal("2. Hero", heroStack.Category);
-            Assert.Equal("Maximum opponent call one push range", AnalysisOptionsStrings.Instance.MaximumOpponentCall1Range);
+            Assert.Equal("Maximum opponent call one push range", new LocalizedDisplayNameAttribute("AnalysisOptionsStrings.MaximumOpponentCall1Range").DisplayName);
 
             Assert.Equal(new[] { "2", "3", "4", "5", "6", "7", "8", "9" }, Values(options, "MaximumPlayers"));
             Assert.Equal("Any", Values(options, "MinimumBlindLevel")[0]);

@@ -27,12 +27,8 @@ namespace BradeBex
 
         #region Constructor(s)
         public PokerSiteManager()
-            : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PokerSites.xml"))
         {
-        }
-
-        public PokerSiteManager(string path)
-        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PokerSites.xml");
             log.DebugFormat("Loading {0}", path);
             foreach (XElement site in XDocument.Load(path).Root.Elements("PokerSite"))
             {

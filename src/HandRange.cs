@@ -180,10 +180,9 @@ namespace BradeBex
                 {
                     DealRandom(random, deck, ref dealt, opponentCards, 0, 2);
                 }
-                else if (!DealClass(random, deck, ref dealt, opponentClass, opponentCards))
+                else
                 {
-                    trial--;
-                    continue;
+                    DealClass(random, deck, ref dealt, opponentClass, opponentCards);
                 }
                 DealRandom(random, deck, ref dealt, heroCards, 2, 5);
                 Array.Copy(heroCards, 2, opponentCards, 2, 5);
@@ -196,9 +195,9 @@ namespace BradeBex
 
         /// <summary>
         /// Deals a random combo of the class from the cards left in the deck. The deck holds its
-        /// dealt cards at the front. False when the class has no combo left.
+        /// dealt cards at the front; with only the hero's two cards out, every class has a combo left.
         /// </summary>
-        private static bool DealClass(Random random, int[] deck, ref int dealt, int handClass, int[] cards)
+        private static void DealClass(Random random, int[] deck, ref int dealt, int handClass, int[] cards)
         {
             int high = handClass / 13;
             int low = handClass % 13;
@@ -216,14 +215,9 @@ namespace BradeBex
                     }
                 }
             }
-            if (combos.Count == 0)
-            {
-                return false;
-            }
             int combo = combos[random.Next(combos.Count)];
             cards[0] = TakeCard(deck, ref dealt, 4 * firstRank + combo / 16);
             cards[1] = TakeCard(deck, ref dealt, 4 * secondRank + combo % 16);
-            return true;
         }
 
         private static void DealRandom(Random random, int[] deck, ref int dealt, int[] cards, int offset, int count)

@@ -89,6 +89,10 @@ namespace BradeBex
         /// </summary>
         public void OpenGame(string path)
         {
+            // Each game gets models of its own, as a model keeps its series per key; the chosen one stays chosen.
+            _game = null;
+            _modelList.Items[0] = new DiffDataModel();
+            _modelList.Items[1] = new GameSimulationDataModel();
             using (StreamReader reader = new StreamReader(path))
             {
                 _game = Game.Load(reader);

@@ -8,7 +8,7 @@ namespace BradeBex.Tests
     public class MainFormTests : LicenseServerTest
     {
         [Fact]
-        public void TheMainWindowOpensAGameAndRunsAChartToTheEnd()
+        public void TheMainWindowChartsEachOpenedGameToTheEnd()
         {
             AppOptions options = new AppOptions();
             StartAsNewInstall(options);
@@ -16,12 +16,22 @@ namespace BradeBex.Tests
 
             using (MainForm form = new MainForm(options))
             {
-                form.OpenGame(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleGame.xml"));
+                string sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleGame.xml");
+                form.OpenGame(sample);
                 form.ShowChart(0, 2);
 
                 ISeriesDataModel series = form.Chart.Series.Single();
                 Assert.Equal("Cleo calls", series.Name);
                 Assert.Equal(21, series.XCount);
+
+                form.ShowChart(1, 1);
+                double firstGame = form.Chart.Series.Last().GetY(0, 0);
+                string second = Path.GetTempFileName();
+                File.WriteAllText(second, File.ReadAllText(sample).Replace("Stack=\"2200\" Hand=\"A9o\"", "Stack=\"6000\" Hand=\"AA\""));
+                form.OpenGame(second);
+                form.ShowChart(1, 1);
+                Assert.NotEqual(firstGame, form.Chart.Series.Last().GetY(0, 0));
+                File.Delete(second);
             }
         }
     }

@@ -259,7 +259,8 @@ namespace BradeBex
 
         public int XCount
         {
-            get { return _opponentHandRanges.Count; }
+            // Steps not yet computed have no diff, so only the computed ones are points.
+            get { return Math.Min(_opponentHandRanges.Count, _heroHandRanges.Count); }
         }
 
         public SeriesType SeriesType
@@ -306,10 +307,16 @@ namespace BradeBex
 
         public string GetToolTip(double xValue, double[] yValues)
         {
-            // Maps a percent x to the nearest index, assuming points evenly spaced over 0–100.
-            // With 21 diffs the step is 5, and x 37 gives (int)39.49 / 5 = 7, which is 35%.
-            int step = 100 / (_heroHandRanges.Count - 1);
-            int xIndex = (int)(xValue + 0.5 * step - 0.01) / step;
+            // Maps a percent x to the index of the nearest point, as a sweep bounded by the open
+            // node's range is not evenly spaced over 0–100.
+            int xIndex = 0;
+            for (int i = 1; i < XCount; i++)
+            {
+                if (Math.Abs(GetX(i) - xValue) < Math.Abs(GetX(xIndex) - xValue))
+                {
+                    xIndex = i;
+                }
+            }
             return GetToolTip(xIndex, 0);
         }
         #endregion

@@ -44,13 +44,13 @@ namespace BradeBex
         }
 
         /// <summary>
-        /// Only the simulator's game is cleared. Series already cached in _seriesDataModels stay
-        /// and are returned for their keys.
+        /// Clears the simulator's game and the cached series, which are bound to its accumulators.
         /// </summary>
         public void ResetData()
         {
             // Reset the kill switches.
             GameSimulator.Instance.Game = null;
+            _seriesDataModels.Clear();
         }
 
         /// <summary>

@@ -856,9 +856,10 @@ namespace BradeBex
                         count = ReceiveStream.Read(buffer, 0, buffer.Length);
                         if (count != 0)
                         {
-                            strTemp = Encoding.ASCII.GetString(buffer, 0, count);
+                            // Kept whole, as the closing tag after the version may come in a later read.
+                            strTemp += Encoding.ASCII.GetString(buffer, 0, count);
                             int pos = -1;
-                            if (0 < (pos = strTemp.IndexOf("Version:")))
+                            if ((0 < (pos = strTemp.IndexOf("Version:"))) && (0 <= strTemp.IndexOf('<', pos + 8)))
                             {
                                 version = strTemp.Substring(pos + 9);
                                 version = version.Substring(0, version.IndexOf('<'));

@@ -502,8 +502,8 @@ namespace BradeBex
         public int MinimumOpponentPushRange
         {
             // The range is stored as a fraction 0..1 and shown as a whole percent. The getter
-            // truncates, so a stored 0.289 shows as 28. Setting 25 stores 0.25.
-            get { return (int)((double)this[quizOpponentOpenRangeMin] * 100.0); }
+            // rounds, so a stored 0.289 shows as 29. Setting 25 stores 0.25.
+            get { return (int)Math.Round((double)this[quizOpponentOpenRangeMin] * 100.0); }
             set { this[quizOpponentOpenRangeMin] = (0.01 * value); }
         }
 
@@ -515,7 +515,7 @@ namespace BradeBex
         [PropertyOrder(60)]
         public int MaximumOpponentPushRange
         {
-            get { return (int)((double)this[quizOpponentOpenRangeMax] * 100.0); }
+            get { return (int)Math.Round((double)this[quizOpponentOpenRangeMax] * 100.0); }
             set { this[quizOpponentOpenRangeMax] = (0.01 * value); }
         }
 
@@ -527,7 +527,7 @@ namespace BradeBex
         [PropertyOrder(70)]
         public int MinimumOpponentCallRange
         {
-            get { return (int)((double)this[quizOpponentCallRangeMin] * 100.0); }
+            get { return (int)Math.Round((double)this[quizOpponentCallRangeMin] * 100.0); }
             set { this[quizOpponentCallRangeMin] = (0.01 * value); }
         }
 
@@ -539,7 +539,7 @@ namespace BradeBex
         [PropertyOrder(80)]
         public int MaximumOpponentCallRange
         {
-            get { return (int)((double)this[quizOpponentCallRangeMax] * 100.0); }
+            get { return (int)Math.Round((double)this[quizOpponentCallRangeMax] * 100.0); }
             set { this[quizOpponentCallRangeMax] = (0.01 * value); }
         }
 
@@ -551,7 +551,7 @@ namespace BradeBex
         [PropertyOrder(90)]
         public int MinimumOpponentOverCallRange
         {
-            get { return (int)((double)this[quizOpponentOvercallRangeMin] * 100.0); }
+            get { return (int)Math.Round((double)this[quizOpponentOvercallRangeMin] * 100.0); }
             set { this[quizOpponentOvercallRangeMin] = (0.01 * value); }
         }
 
@@ -563,7 +563,7 @@ namespace BradeBex
         [PropertyOrder(100)]
         public int MaximumOpponentOvercallRange
         {
-            get { return (int)((double)this[quizOpponentOvercallRangeMax] * 100.0); }
+            get { return (int)Math.Round((double)this[quizOpponentOvercallRangeMax] * 100.0); }
             set { this[quizOpponentOvercallRangeMax] = (0.01 * value); }
         }
         #endregion
@@ -689,35 +689,51 @@ namespace BradeBex
                 case "MinimumOpponentPushRange":
                     // Ranges are compared in whole percents, so the 0..100 bounds apply to the
                     // displayed value. Reverting converts the old percent back to a fraction.
-                    minimum = (int)(100d * ((double)this[quizOpponentOpenRangeMin]));
-                    maximum = (int)(100d * ((double)this[quizOpponentOpenRangeMax]));
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentOpenRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentOpenRangeMax]));
                     if ((minimum < 0) || (minimum > 100) || ((maximum > 0) && (minimum > maximum)))
                     {
                         this[quizOpponentOpenRangeMin] = 0.01 * (int)e.OldValue;
                     }
                     break;
                 case "MaximumOpponentPushRange":
-                    minimum = (int)(100d * ((double)this[quizOpponentOpenRangeMin]));
-                    maximum = (int)(100d * ((double)this[quizOpponentOpenRangeMax]));
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentOpenRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentOpenRangeMax]));
                     if ((maximum < 0) || (maximum > 100) || ((maximum > 0) && (minimum > maximum)))
                     {
                         this[quizOpponentOpenRangeMax] = 0.01 * (int)e.OldValue;
                     }
                     break;
                 case "MinimumOpponentCallRange":
-                    minimum = (int)(100d * ((double)this[quizOpponentCallRangeMin]));
-                    maximum = (int)(100d * ((double)this[quizOpponentCallRangeMax]));
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentCallRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentCallRangeMax]));
                     if ((minimum < 0) || (minimum > 100) || ((maximum > 0) && (minimum > maximum)))
                     {
                         this[quizOpponentCallRangeMin] = 0.01 * (int)e.OldValue;
                     }
                     break;
                 case "MaximumOpponentCallRange":
-                    minimum = (int)(100d * ((double)this[quizOpponentCallRangeMin]));
-                    maximum = (int)(100d * ((double)this[quizOpponentCallRangeMax]));
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentCallRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentCallRangeMax]));
                     if ((maximum < 0) || (maximum > 100) || ((maximum > 0) && (minimum > maximum)))
                     {
                         this[quizOpponentCallRangeMax] = 0.01 * (int)e.OldValue;
+                    }
+                    break;
+                case "MinimumOpponentOverCallRange":
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentOvercallRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentOvercallRangeMax]));
+                    if ((minimum < 0) || (minimum > 100) || ((maximum > 0) && (minimum > maximum)))
+                    {
+                        this[quizOpponentOvercallRangeMin] = 0.01 * (int)e.OldValue;
+                    }
+                    break;
+                case "MaximumOpponentOvercallRange":
+                    minimum = (int)Math.Round(100d * ((double)this[quizOpponentOvercallRangeMin]));
+                    maximum = (int)Math.Round(100d * ((double)this[quizOpponentOvercallRangeMax]));
+                    if ((maximum < 0) || (maximum > 100) || ((maximum > 0) && (minimum > maximum)))
+                    {
+                        this[quizOpponentOvercallRangeMax] = 0.01 * (int)e.OldValue;
                     }
                     break;
                 case "MinimumOpponentStack":

@@ -55,6 +55,15 @@ namespace BradeBex.Tests
 
             ISeriesDataModel weak = Run(new DiffDataModel(), ReadGame(CALL_GAME, "T4o"), "Ben calls").Single();
             Assert.True(weak.GetY(20, 0) < weak.GetY(0, 0));
+
+            // Charted after its first step, the series holds that step alone.
+            DiffDataModel model = new DiffDataModel();
+            model.Game = ReadGame(CALL_GAME, "AA");
+            model.ResetData();
+            model.ComputeData("Ben calls");
+            ISeriesDataModel partial = model.GetChartSeriesDataModels("Ben calls").Single();
+            Assert.Equal(1, partial.XCount);
+            Assert.Equal(series.GetY(0, 0), partial.GetY(0, 0), 6);
         }
 
         [Fact]
@@ -85,6 +94,11 @@ namespace BradeBex.Tests
                 Assert.True(series[2].GetY(i, 0) > 0);
             }
             Assert.True(series[0].IsEmpty(11));
+
+            // Run again on another game, the same model charts that game.
+            GameSimulationDataModel model = new GameSimulationDataModel();
+            double aces = Run(model, ReadGame(CALL_GAME, "AA"), "Cleo calls")[2].GetY(0, 0);
+            Assert.NotEqual(aces, Run(model, ReadGame(CALL_GAME, "T4o"), "Cleo calls")[2].GetY(0, 0));
 
             GameSimulationDataModel empty = new GameSimulationDataModel();
             empty.ResetData();

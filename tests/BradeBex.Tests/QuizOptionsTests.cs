@@ -52,12 +52,15 @@ namespace BradeBex.Tests
             Edit(options, "MaximumHeroStack", 30);
             Edit(options, "MinimumHeroStack", 40);
             Edit(options, "MaximumOpponentPushRange", 120);
+            Edit(options, "MaximumOpponentCallRange", 28);
+            Edit(options, "MinimumOpponentCallRange", 29);
             Edit(options, "MinimumOpponentCallRange", -5);
 
             Assert.Equal(0, options.MinimumHeroStack);
             Assert.Equal(30, options.MaximumHeroStack);
             Assert.Equal(100, options.MaximumOpponentPushRange);
             Assert.Equal(0, options.MinimumOpponentCallRange);
+            Assert.Equal(28, options.MaximumOpponentCallRange);
         }
 
         [Fact]
@@ -110,6 +113,7 @@ namespace BradeBex.Tests
         {
             QuizOptions options = CreateOptions();
             options.MaximumOpponentCallRange = 35;
+            options.MinimumOpponentPushRange = 29;
             options.OpponentPreviousAction = "Push";
             options.MinimumPlayers = "3";
             options.Save();
@@ -117,6 +121,7 @@ namespace BradeBex.Tests
             Assert.Equal(0.35, Properties.Settings.Default.QuizOpponentCallRangeMax, 6);
             QuizOptions loaded = CreateOptions();
             Assert.Equal(35, loaded.MaximumOpponentCallRange);
+            Assert.Equal(29, loaded.MinimumOpponentPushRange);
             Assert.Equal("Push", loaded.OpponentPreviousAction);
             Assert.Equal("3", loaded.MinimumPlayers);
         }

@@ -238,16 +238,14 @@ namespace BradeBex
     public class DiffSeriesDataModel : ISeriesDataModel
     {
         private List<double> _opponentHandRanges;
-        private List<double> _heroHandRanges;
+        private List<double> _diffs;
         private string _name = string.Empty;
 
         public DiffSeriesDataModel(string name, List<double> handRanges, List<double> opponentDiffs)
         {
             _name = name;
             _opponentHandRanges = handRanges;
-            // _heroHandRanges holds the equity diffs passed in as opponentDiffs; these are the y
-            // values.
-            _heroHandRanges = opponentDiffs;
+            _diffs = opponentDiffs;
         }
 
         #region ISeriesDataModel Members
@@ -260,7 +258,7 @@ namespace BradeBex
         public int XCount
         {
             // Steps not yet computed have no diff, so only the computed ones are points.
-            get { return Math.Min(_opponentHandRanges.Count, _heroHandRanges.Count); }
+            get { return Math.Min(_opponentHandRanges.Count, _diffs.Count); }
         }
 
         public SeriesType SeriesType
@@ -290,17 +288,17 @@ namespace BradeBex
 
         public double GetY(int xIndex, int yIndex)
         {
-            return 100.0 * _heroHandRanges[xIndex];
+            return 100.0 * _diffs[xIndex];
         }
 
         public string GetToolTip(int xIndex, int yIndex)
         {
             string result = string.Empty;
-            if ((0 <= xIndex) && (xIndex < _heroHandRanges.Count))
+            if ((0 <= xIndex) && (xIndex < _diffs.Count))
             {
                 // GetX is already in percent, so the range uses a plain number and a literal %
                 // sign. The diff is a fraction and uses the % specifier.
-                result = string.Format("{0}\nOpp Hand Range: {1:0}%\nDiff: {2:0.00%}", Name, GetX(xIndex), _heroHandRanges[xIndex]);
+                result = string.Format("{0}\nOpp Hand Range: {1:0}%\nDiff: {2:0.00%}", Name, GetX(xIndex), _diffs[xIndex]);
             }
             return result;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using System.Reflection.Emit;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 
@@ -171,11 +170,11 @@ namespace BradeBex
         private const string CATEGORY_Opponent = "QuizOpponentOptionsStrings.Category";
 
         #region General Quiz Mode Options
-        [DefaultValue("PokerStars")]
+        [DefaultValue(DEFAULT_POKER_SITE)]
         [TypeConverter(typeof(QuizPokerSiteIDConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.PokerSite")]
         [LocalizedDescription("QuizGeneralOptionsStrings.PokerSiteDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(10)]
         public string PokerSite
         {
@@ -194,7 +193,7 @@ namespace BradeBex
         [TypeConverter(typeof(QuizTournamentStructureConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.TournamentStructure")]
         [LocalizedDescription("QuizGeneralOptionsStrings.TournamentStructureDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(20)]
         public string TournamentStructure
         {
@@ -222,7 +221,7 @@ namespace BradeBex
         [DefaultValue(DifficultyEnum.Easy)]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.Difficulty")]
         [LocalizedDescription("QuizGeneralOptionsStrings.DifficultyDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(30)]
         public DifficultyEnum Difficulty
         {
@@ -233,7 +232,7 @@ namespace BradeBex
         [DefaultValue(QuizEquityModelEnum.ICM)]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.EquityModel")]
         [LocalizedDescription("QuizGeneralOptionsStrings.EquityModelDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(33)]
         public QuizEquityModelEnum EquityModel
         {
@@ -244,7 +243,7 @@ namespace BradeBex
         [DefaultValue(ReviewModeEnum.NoReview)]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.ReviewMode")]
         [LocalizedDescription("QuizGeneralOptionsStrings.ReviewModeDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(35)]
         public ReviewModeEnum ReviewMode
         {
@@ -255,7 +254,7 @@ namespace BradeBex
         [DefaultValue(StackRoundOffEnum.None)]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.StackRoundOff")]
         [LocalizedDescription("QuizGeneralOptionsStrings.StackRoundOffDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(36)]
         public StackRoundOffEnum StackRoundOff
         {
@@ -267,7 +266,7 @@ namespace BradeBex
         [TypeConverter(typeof(MinimumPlayerCountConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.MinimumPlayers")]
         [LocalizedDescription("QuizGeneralOptionsStrings.MinimumPlayersDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(40)]
         public string MinimumPlayers
         {
@@ -281,7 +280,7 @@ namespace BradeBex
         [TypeConverter(typeof(MaximumPlayerCountConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.MaximumPlayers")]
         [LocalizedDescription("QuizGeneralOptionsStrings.MaximumPlayersDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(50)]
         public string MaximumPlayers
         {
@@ -289,11 +288,11 @@ namespace BradeBex
             set { this[quizMaximumPlayers] = int.Parse(value); }
         }
 
-        [DefaultValue("Any")]
+        [DefaultValue(ANY)]
         [TypeConverter(typeof(MinimumBlindLevelConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.MinimumBlindLevel")]
         [LocalizedDescription("QuizGeneralOptionsStrings.MinimumBlindLevelDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(60)]
         public string MinimumBlindLevel
         {
@@ -301,11 +300,11 @@ namespace BradeBex
             set { this[quizBlindLevelMin] = value; }
         }
 
-        [DefaultValue("Any")]
+        [DefaultValue(ANY)]
         [TypeConverter(typeof(MaximumBlindLevelConverter))]
         [LocalizedDisplayName("QuizGeneralOptionsStrings.MaximumBlindLevel")]
         [LocalizedDescription("QuizGeneralOptionsStrings.MaximumBlindLevelDescription")]
-        [LocalizedCategory("QuizGeneralOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_General)]
         [PropertyOrder(70)]
         public string MaximumBlindLevel
         {
@@ -319,7 +318,7 @@ namespace BradeBex
         [TypeConverter(typeof(HeroPositionConverter))]
         [LocalizedDisplayName("QuizHeroOptionsStrings.HeroPosition")]
         [LocalizedDescription("QuizHeroOptionsStrings.HeroPositionDescription")]
-        [LocalizedCategory("QuizHeroOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Hero)]
         [PropertyOrder(10)]
         public string HeroPosition
         {
@@ -356,7 +355,7 @@ namespace BradeBex
         [TypeConverter(typeof(HeroActionConverter))]
         [LocalizedDisplayName("QuizHeroOptionsStrings.HeroAction")]
         [LocalizedDescription("QuizHeroOptionsStrings.HeroActionDescription")]
-        [LocalizedCategory("QuizHeroOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Hero)]
         [PropertyOrder(20)]
         public string HeroAction
         {
@@ -396,7 +395,7 @@ namespace BradeBex
         [TypeConverter(typeof(StackConverter))]
         [LocalizedDisplayName("QuizHeroOptionsStrings.MinimumHeroStack")]
         [LocalizedDescription("QuizHeroOptionsStrings.MinimumHeroStackDescription")]
-        [LocalizedCategory("QuizHeroOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Hero)]
         [PropertyOrder(30)]
         public int MinimumHeroStack
         {
@@ -408,7 +407,7 @@ namespace BradeBex
         [TypeConverter(typeof(StackConverter))]
         [LocalizedDisplayName("QuizHeroOptionsStrings.MaximumHeroStack")]
         [LocalizedDescription("QuizHeroOptionsStrings.MaximumHeroStackDescription")]
-        [LocalizedCategory("QuizHeroOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Hero)]
         [PropertyOrder(40)]
         public int MaximumHeroStack
         {
@@ -422,7 +421,7 @@ namespace BradeBex
         [TypeConverter(typeof(QuizOpponentModelConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.OpponentModel")]
         [LocalizedDescription("QuizOpponentOptionsStrings.OpponentModelDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(10)]
         public string OpponentModel
         {
@@ -437,7 +436,7 @@ namespace BradeBex
         [TypeConverter(typeof(OpponentPreviousActionConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.OpponentPreviousAction")]
         [LocalizedDescription("QuizOpponentOptionsStrings.OpponentPreviousActionDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(20)]
         public string OpponentPreviousAction
         {
@@ -472,7 +471,7 @@ namespace BradeBex
         [TypeConverter(typeof(StackConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MinimumOpponentStack")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MinimumOpponentStackDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(30)]
         public int MinimumOpponentStack
         {
@@ -484,7 +483,7 @@ namespace BradeBex
         [TypeConverter(typeof(StackConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MaximumOpponentStack")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MaximumOpponentStackDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(40)]
         public int MaximumOpponentStack
         {
@@ -497,7 +496,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MinimumOpponentPushRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MinimumOpponentPushRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(50)]
         public int MinimumOpponentPushRange
         {
@@ -511,7 +510,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MaximumOpponentPushRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MaximumOpponentPushRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(60)]
         public int MaximumOpponentPushRange
         {
@@ -523,7 +522,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MinimumOpponentCallRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MinimumOpponentCallRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(70)]
         public int MinimumOpponentCallRange
         {
@@ -535,7 +534,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MaximumOpponentCallRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MaximumOpponentCallRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(80)]
         public int MaximumOpponentCallRange
         {
@@ -547,7 +546,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MinimumOpponentOverCallRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MinimumOpponentOverCallRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(90)]
         public int MinimumOpponentOverCallRange
         {
@@ -559,7 +558,7 @@ namespace BradeBex
         [TypeConverter(typeof(HandRangeConverter))]
         [LocalizedDisplayName("QuizOpponentOptionsStrings.MaximumOpponentOvercallRange")]
         [LocalizedDescription("QuizOpponentOptionsStrings.MaximumOpponentOvercallRangeDescription")]
-        [LocalizedCategory("QuizOpponentOptionsStrings.Category")]
+        [LocalizedCategory(CATEGORY_Opponent)]
         [PropertyOrder(100)]
         public int MaximumOpponentOvercallRange
         {

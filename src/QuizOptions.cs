@@ -656,17 +656,17 @@ namespace BradeBex
             {
                 case "HeroPosition":
                     heroPosition = (int)this[quizHeroPosition];
-                    // The position one after Any cannot be combined with CallOnly, and SB cannot
-                    // be combined with PushOnly. In those cases the action resets to value 0.
-                    if ((heroPosition == (int)HeroPositionEnum.Any + 1) &&
+                    // UTG cannot be combined with CallOnly, and SB cannot be combined with
+                    // PushOnly. In those cases the action resets to PushOrCall.
+                    if ((heroPosition == (int)HeroPositionEnum.UTG) &&
                         (int)this[quizHeroAction] == (int)HeroActionEnum.CallOnly)
                     {
-                        this[quizHeroAction] = 0;
+                        this[quizHeroAction] = (int)HeroActionEnum.PushOrCall;
                     }
                     else if ((heroPosition == (int)HeroPositionEnum.SB) &&
                         ((int)this[quizHeroAction] == (int)HeroActionEnum.PushOnly))
                     {
-                        this[quizHeroAction] = 0;
+                        this[quizHeroAction] = (int)HeroActionEnum.PushOrCall;
                     }
                     break;
                 case "MinimumHeroStack":
@@ -778,8 +778,7 @@ namespace BradeBex
                 // The +1 gives the first big blind above the exact quotient. For example, 15000
                 // chips over a 30 + 1*30 = 60 BB demand gives 250 + 1 = 251. A fractional quotient
                 // truncates first, so 15000 / 70 = 214.28 becomes 215.
-                int result = (int)((double)totalChips / (double)denominator) + 1;
-                return result;
+                return (int)((double)totalChips / denominator) + 1;
             }
         }
 
@@ -804,8 +803,7 @@ namespace BradeBex
                 // This truncates with no +1, so it is the largest big blind whose smallest table
                 // still fits. For example, 15000 / (5 + 9*5 = 50) gives 300, and 15000 / 70 gives
                 // 214.
-                int result = (int)((double)totalChips / (double)denominator);
-                return result;
+                return (int)((double)totalChips / denominator);
             }
         }
 
